@@ -21,6 +21,9 @@ namespace FileHashConcol
                     string fileHashResult = ComputeSHA512Hash(filePath);
                     switch (type)
                     {
+                        case "-md5":
+                            fileHashResult = ComputeMD5Hash(filePath);
+                            break;
                         case "-sha1":
                             fileHashResult = ComputeSHA1Hash(filePath);
                             break;
