@@ -9,6 +9,9 @@ namespace FileHashConcol.Tests
     // One class, so the tests that swap Console output and the working folder never run at once.
     public class ProgramTests
     {
+        // The published SHA-512 test vector for "abc".
+        const string Sha512OfAbc = "DDAF35A193617ABACC417349AE20413112E6FA4E89A97EA20A9EEEE64B55D39A2192992A274FC1A836BA3C23A3FEEBBD454D4423643CE80E2A9AC94FA54CA49F";
+
         readonly string dir = Directory.CreateTempSubdirectory().FullName;
         readonly string input;
         readonly string output;
@@ -51,7 +54,7 @@ namespace FileHashConcol.Tests
         [InlineData("-md5", "MD5", "900150983CD24FB0D6963F7D28E17F72")]
         [InlineData("-sha1", "SHA1", "A9993E364706816ABA3E25717850C26C9CD0D89D")]
         [InlineData("-sha256", "SHA256", "BA7816BF8F01CFEA414140DE5DAE2223B00361A396177A9CB410FF61F20015AD")]
-        [InlineData("-sha512", "SHA512", "DDAF35A193617ABACC417349AE20413112E6FA4E89A97EA20A9EEEE64B55D39A2192992A274FC1A836BA3C23A3FEEBBD454D4423643CE80E2A9AC94FA54CA49F")]
+        [InlineData("-sha512", "SHA512", Sha512OfAbc)]
         public void SwitchWritesItsDigest(string hashSwitch, string element, string digest)
         {
             Assert.Empty(Run(input, hashSwitch, "-xml", output));
@@ -62,7 +65,7 @@ namespace FileHashConcol.Tests
         public void UnknownSwitchGivesSha512()
         {
             Run(input, "-crc32", "-xml", output);
-            Assert.Equal("DDAF35A193617ABACC417349AE20413112E6FA4E89A97EA20A9EEEE64B55D39A2192992A274FC1A836BA3C23A3FEEBBD454D4423643CE80E2A9AC94FA54CA49F", Entry("SHA512"));
+            Assert.Equal(Sha512OfAbc, Entry("SHA512"));
         }
 
         [Fact]
