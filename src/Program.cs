@@ -18,7 +18,7 @@ namespace FileHashConcol
                 {
                     filePath = args[0];
                     type = args[1];
-                    string fileHashResult = ComputeSHA512Hash(filePath);
+                    string fileHashResult;
                     switch (type)
                     {
                         case "-md5":
